@@ -90,32 +90,39 @@ static int copy_devices_without(const char *path, const char *id, char **text, s
 void CreateSmartcard(const uint16_t *vscName, const uint8_t *adminKey, int adminKeySize, const uint8_t *puk,
                      int pukSize, const uint8_t *pin, int pinSize, uint16_t **instanceId, int *reboot)
 {
-    char path[4096], id[sizeof READER_ID_PREFIX + 1];
-    char *text;
-    size_t size;
+    char path[4096], id[sizeof READER_ID_PREFIX + 1], *line = NULL;
+    size_t capacity = 0, prefixLength = strlen(READER_ID_PREFIX);
+    int used[10] = { 0 }, n = 0;
 
     devices_path(path, sizeof path);
-    for (int n = 0; n < 10; n++)
+    FILE *devices = fopen(path, "r");
+    while (devices != NULL && getline(&line, &capacity, devices) != -1)
     {
-        snprintf(id, sizeof id, READER_ID_PREFIX "%d", n);
-        int used = copy_devices_without(path, id, &text, &size);
-        free(text);
-        if (used)
-            continue;
-
-        char *name = to_utf8(vscName);
-        FILE *devices = fopen(path, "a");
-        fprintf(devices, "%s\t%s\tMicrosoft Virtual Smart Card\tMicrosoft\tTrue\n", id, name);
-        fclose(devices);
-        free(name);
-
-        /* .NET frees the string written back and leaves the one it passed in to the callee. */
-        free(*instanceId);
-        *instanceId = malloc(sizeof id * sizeof(uint16_t));
-        for (size_t i = 0; i < sizeof id; i++)
-            (*instanceId)[i] = (uint8_t)id[i];
-        return;
+        if (strncmp(line, READER_ID_PREFIX, prefixLength) == 0 && line[prefixLength] >= '0' && line[prefixLength] <= '9'
+            && line[prefixLength + 1] == '\t')
+            used[line[prefixLength] - '0'] = 1;
     }
+    if (devices != NULL)
+        fclose(devices);
+    free(line);
+
+    while (n < 10 && used[n])
+        n++;
+    if (n == 10)
+        return;
+
+    snprintf(id, sizeof id, READER_ID_PREFIX "%d", n);
+    char *name = to_utf8(vscName);
+    devices = fopen(path, "a");
+    fprintf(devices, "%s\t%s\tMicrosoft Virtual Smart Card\tMicrosoft\tTrue\n", id, name);
+    fclose(devices);
+    free(name);
+
+    /* .NET frees the string written back and leaves the one it passed in to the callee. */
+    free(*instanceId);
+    *instanceId = malloc(sizeof id * sizeof(uint16_t));
+    for (size_t i = 0; i < sizeof id; i++)
+        (*instanceId)[i] = (uint8_t)id[i];
 }
 
 void DeleteSmartcard(const uint16_t *vscInstanceId, int *reboot)
