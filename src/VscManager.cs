@@ -22,8 +22,8 @@ namespace Valvavan.VscManagement
                 int adminKeySize = 24;
 
                 // The native call writes the instance identifier back through this string by
-                // reference.
-                var strCapacity = new StringBuilder(32).ToString();
+                // reference, so it starts with room for 32 characters.
+                var strCapacity = new string('\0', 32);
                 bool rebootRequired = false;
 
                 // Blocks until the native call returns, which is why it runs inside Task.Run. With

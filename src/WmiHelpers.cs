@@ -14,11 +14,13 @@ namespace Valvavan.VscManagement
             const string smartCardReaderClassGuid = "50dd5230-ba8a-11d1-bf5d-0000f805f530";
             // Selects Plug and Play devices in the smart card reader device class. The doubled
             // braces in the string give the literal braces WMI expects around the GUID.
-            var searcher = new ManagementObjectSearcher($"SELECT * FROM Win32_PnPEntity WHERE ClassGuid = '{{{smartCardReaderClassGuid}}}'");
-            var managementObjects = searcher.Get();
-            var objectCount = managementObjects.Count;
-            // Keeps only ManagementObject items and loads the whole result into a list.
-            return managementObjects.OfType<ManagementObject>().ToList();
+            using (var searcher = new ManagementObjectSearcher($"SELECT * FROM Win32_PnPEntity WHERE ClassGuid = '{{{smartCardReaderClassGuid}}}'"))
+            using (var managementObjects = searcher.Get())
+            {
+                var objectCount = managementObjects.Count;
+                // Keeps only ManagementObject items and loads the whole result into a list.
+                return managementObjects.OfType<ManagementObject>().ToList();
+            }
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ using System.Text;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         public ManagementObjectSearcher(string queryString)
         {
@@ -26,9 +26,16 @@ namespace System.Management
 
             return new ManagementObjectCollection(lines.Select(line => new ManagementObject(line.Split('\t'))).ToList());
         }
+
+        /// <summary>
+        /// Holds nothing to release: the device list is read whole in Get().
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> objects;
 
@@ -42,6 +49,10 @@ namespace System.Management
         public IEnumerator GetEnumerator()
         {
             return objects.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 
