@@ -23,7 +23,7 @@ namespace Valvavan.VscManagement
 
                 // The native call writes the instance identifier back through this string by
                 // reference, so it starts with room for 32 characters.
-                var strCapacity = new string('\0', 32);
+                var vscInstanceId = new string('\0', 32);
                 bool rebootRequired = false;
 
                 // Blocks until the native call returns, which is why it runs inside Task.Run. With
@@ -36,12 +36,12 @@ namespace Valvavan.VscManagement
                     puk?.Length ?? 0,
                     pin,
                     pin.Length,
-                    ref strCapacity,
+                    ref vscInstanceId,
                     ref rebootRequired);
 
                 // The identifier returned is the one written back by the native call, while the
                 // name is the one passed in.
-                return new CreateSmartcardOutput(strCapacity, vscName, rebootRequired);
+                return new CreateSmartcardOutput(vscInstanceId, vscName, rebootRequired);
             });
         }
 
