@@ -17,7 +17,6 @@ namespace Valvavan.VscManagement
             using (var searcher = new ManagementObjectSearcher($"SELECT * FROM Win32_PnPEntity WHERE ClassGuid = '{{{smartCardReaderClassGuid}}}'"))
             using (var managementObjects = searcher.Get())
             {
-                var objectCount = managementObjects.Count;
                 // Keeps only ManagementObject items and loads the whole result into a list.
                 return managementObjects.OfType<ManagementObject>().ToList();
             }

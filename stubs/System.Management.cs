@@ -44,8 +44,6 @@ namespace System.Management
             this.objects = objects;
         }
 
-        public int Count => objects.Count;
-
         public IEnumerator GetEnumerator()
         {
             return objects.GetEnumerator();
