@@ -1,5 +1,4 @@
 using System;
-using System.Security.Cryptography;
 using System.Linq;
 
 namespace Valvavan.VscManagement

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
-using System.Management;
 using System.Threading.Tasks;
 
 namespace Valvavan.VscManagement
